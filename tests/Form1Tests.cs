@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Ionic.Zip;
-using PrinterSNUpdateApply;
 using Xunit;
 
 namespace PrinterSNUpdateApply.Tests
