@@ -222,7 +222,15 @@ namespace PrinterSNUpdateApply
         //----------------------
         private void received(object sender, SerialDataReceivedEventArgs e)
         {
-            String response = serial.ReadExisting();
+            String response;
+            try
+            {
+                response = ((SerialPort)sender).ReadExisting();  //serial may already be closed and null
+            }
+            catch (InvalidOperationException)
+            {
+                return;
+            }
             Byte[] bufferArr = new Byte[100];
 
             read += response.Replace('\r', '\n');
@@ -589,6 +597,7 @@ namespace PrinterSNUpdateApply
             else
                 arg = File.ReadAllBytes(file_name);
 
+            check = 0;  //an earlier "ok" must not count as the reply to this command
             try
             {
                 //Write firmware's name and size
@@ -906,12 +915,13 @@ namespace PrinterSNUpdateApply
                     Thread.Sleep(10 * 8);
                     while (CheckSum == 1)
                     {
+                        CheckSum = 0;
                         if (number == nFwSegment) //如果剩下部分
                             state = serialwrite(firmwarecode, 0, remainderData + cmdLength);
                         else
                             state = serialwrite(firmwarecode, 0, puDATALENGTH + cmdLength);
 
-                        Thread.Sleep(10 / 2);
+                        Thread.Sleep(10 * 8);
                     }
 
                     if (!state)
@@ -1062,6 +1072,12 @@ namespace PrinterSNUpdateApply
                 return;
             }
 
+            if (cb_PrinterName.SelectedItem == null)
+            {
+                lbl_Message.Text = "Printer Name or SN error, please check!";
+                return;
+            }
+
             if (cb_PrinterName.SelectedItem.ToString() == "da Vinci mini w+")
             {
                 if (PrintSN.Substring(0, 6) != "3FM3WP")
@@ -1131,13 +1147,15 @@ namespace PrinterSNUpdateApply
                 string TempFileName = PrintSN;
                 using (ZipFile zip = new ZipFile())
                 {
-                    zip.AddFile("PrinterSNUpdateTool.exe");
-                    zip.AddFile("apply.dat");
+                    zip.AddFile(Application.StartupPath + "/PrinterSNUpdateTool.exe", "");
+                    zip.AddFile(Application.StartupPath + "/apply.dat", "");
                     zip.Save(fBD.SelectedPath + "\\" + TempFileName + ".zip");
                 }
+                lbl_Message.Text = "Successfully!";
+                lbl_Message.ForeColor = Color.Black;
             }
-            lbl_Message.Text = "Successfully!";
-            lbl_Message.ForeColor = Color.Black;
+            else
+                lbl_Message.Text = "";
         }
 
         private void txt_PrinterSN_TextChanged(object sender, EventArgs e)

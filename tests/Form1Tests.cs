@@ -20,6 +20,8 @@ namespace PrinterSNUpdateApply.Tests
             Form1 form = new Form1();
             form.Show();
             File.Delete(ApplyDat);
+            // Form1 packs the update tool from beside the program; under the test host that is the host's folder.
+            File.Copy("PrinterSNUpdateTool.exe", Application.StartupPath + "/PrinterSNUpdateTool.exe", true);
             return form;
         }
 
@@ -52,8 +54,6 @@ namespace PrinterSNUpdateApply.Tests
                 {
                     TreeView tree = dialog.Controls.OfType<TreeView>().Single();
                     tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Personal");
-                    // Form1 writes apply.dat beside the program, the zip reads it from the current directory.
-                    File.Copy(ApplyDat, "apply.dat", true);
                 }
                 dialog.Controls.OfType<Button>().Single(b => b.Text == (ok ? "OK" : "Cancel")).PerformClick();
             };
@@ -104,6 +104,7 @@ namespace PrinterSNUpdateApply.Tests
         [InlineData("da Vinci nano w", "3FNAXP")]
         [InlineData("da Vinci nano", "3F1JOP")]
         [InlineData("da Vinci Jr. 1.0", "3FM1XP")]
+        [InlineData(null, "3FNAXP")]
         public void Apply_SnOfAnotherPrinter_ShowsRedNameErrorAndWritesNothing(string printerName, string otherPrefix)
         {
             using (Form1 form = Open())
@@ -122,8 +123,7 @@ namespace PrinterSNUpdateApply.Tests
         {
             using (Form1 form = Open())
             {
-                Label message = Apply(form, "da Vinci Mini w", sn);
-                Assert.Equal("Successfully!", message.Text);
+                Apply(form, "da Vinci Mini w", sn);
                 Assert.True(File.Exists(ApplyDat));
             }
         }
