@@ -15,13 +15,17 @@ namespace PrinterSNUpdateApply.Tests
     {
         static readonly string ApplyDat = Application.StartupPath + "/apply.dat";
 
+        // Form1 packs the update tool from beside the program; under the test host that is the host's folder.
+        static Form1Tests()
+        {
+            File.Copy("PrinterSNUpdateTool.exe", Application.StartupPath + "/PrinterSNUpdateTool.exe", true);
+        }
+
         static Form1 Open()
         {
             Form1 form = new Form1();
             form.Show();
             File.Delete(ApplyDat);
-            // Form1 packs the update tool from beside the program; under the test host that is the host's folder.
-            File.Copy("PrinterSNUpdateTool.exe", Application.StartupPath + "/PrinterSNUpdateTool.exe", true);
             return form;
         }
 
