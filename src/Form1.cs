@@ -20,7 +20,7 @@ namespace PrinterSNUpdateApply
         public Socket clientSock;                      //unused
         private static AutoResetEvent writeEvent;
         public int CheckSum = 0;
-        public int error_handel = 0;                   //unused
+        public int error_handle = 0;                   //unused
         public string FWVersionHead = "";
         public string FWVersion_Aes_Head = "";
         public bool breakForLoop = false;
@@ -62,7 +62,7 @@ namespace PrinterSNUpdateApply
         public string file_data = "";
         public int test = 1;
 
-        public int fw_upgrafe_flag = 1;
+        public int fw_upgrade_flag = 1;
         private string read = "";
         public string headcommand = "";
         public string FWcheckHead = "";
@@ -169,7 +169,7 @@ namespace PrinterSNUpdateApply
             serial.ReadTimeout = 2000;
             serial.Encoding = System.Text.Encoding.GetEncoding("iso-8859-1");  //很重要，傳輸Binary檔必須使用此Encoding
             serial.PortName = PortNameBox.GetItemText(PortNameBox.Text);
-            serial.BaudRate = Convert.ToInt32(printFeedRateBox.Text);
+            serial.BaudRate = Convert.ToInt32(BaudRateBox.Text);
             serial.Parity = Parity.None;
             serial.DataBits = 8;
             serial.StopBits = stopBits;
@@ -249,7 +249,7 @@ namespace PrinterSNUpdateApply
                     if (line.ToLower().IndexOf("p:") == 0 && line.Length > 2)
                     {
                         line = line.Remove(0, 2);
-                        if (fw_upgrafe_flag == 1 && line.Length > 0 && line.IndexOf("$") == -1 )
+                        if (fw_upgrade_flag == 1 && line.Length > 0 && line.IndexOf("$") == -1 )
                         {
                             machineModel = line;
                             myUI(machineModel, txtPrinter);
@@ -265,7 +265,7 @@ namespace PrinterSNUpdateApply
                     else if (line.ToLower().IndexOf("mdu:") == 0 && line.Length > 4)
                     {
                         line = line.Remove(0, 4);
-                        if (fw_upgrafe_flag == 1 && line.Length > 0 && line.IndexOf("$") == -1)
+                        if (fw_upgrade_flag == 1 && line.Length > 0 && line.IndexOf("$") == -1)
                         {
                             machineModel = line;
                         }
@@ -473,7 +473,7 @@ namespace PrinterSNUpdateApply
         //--------------
         public void queryV3()
         {
-            fw_upgrafe_flag = 1;
+            fw_upgrade_flag = 1;
             string command = "";
             command = "XYZv3/query=bpv";
             try
@@ -488,7 +488,7 @@ namespace PrinterSNUpdateApply
 
         public void queryV2()
         {
-            fw_upgrafe_flag = 1;
+            fw_upgrade_flag = 1;
             string command = "";
             command = "PELVILIA_@3D:0";
             try
@@ -556,7 +556,7 @@ namespace PrinterSNUpdateApply
         public static int check = 0;
         public void V3FwUpgrade(Object pArgs)
         {
-            fw_upgrafe_flag = 2;
+            fw_upgrade_flag = 2;
             byte[] arg = (byte[])((object[])pArgs)[0];
             byte[] k = new byte[arg.Length - 16];
             
@@ -764,7 +764,7 @@ namespace PrinterSNUpdateApply
             }
 
 
-            fw_upgrafe_flag = 1;
+            fw_upgrade_flag = 1;
 
             try
             {
@@ -1285,7 +1285,7 @@ namespace PrinterSNUpdateApply
         private void InitializeComponent()
         {
             this.groupBox3 = new System.Windows.Forms.GroupBox();
-            this.printFeedRateBox = new System.Windows.Forms.ComboBox();
+            this.BaudRateBox = new System.Windows.Forms.ComboBox();
             this.PortNameBox = new System.Windows.Forms.ComboBox();
             this.ClosePort = new System.Windows.Forms.Button();
             this.OpenPort = new System.Windows.Forms.Button();
@@ -1308,7 +1308,7 @@ namespace PrinterSNUpdateApply
             // 
             // groupBox3
             // 
-            this.groupBox3.Controls.Add(this.printFeedRateBox);
+            this.groupBox3.Controls.Add(this.BaudRateBox);
             this.groupBox3.Controls.Add(this.PortNameBox);
             this.groupBox3.Location = new System.Drawing.Point(12, 170);
             this.groupBox3.Name = "groupBox3";
@@ -1317,10 +1317,10 @@ namespace PrinterSNUpdateApply
             this.groupBox3.TabStop = false;
             this.groupBox3.Text = "Serial Port Set";
             // 
-            // printFeedRateBox
+            // BaudRateBox
             // 
-            this.printFeedRateBox.FormattingEnabled = true;
-            this.printFeedRateBox.Items.AddRange(new object[] {
+            this.BaudRateBox.FormattingEnabled = true;
+            this.BaudRateBox.Items.AddRange(new object[] {
             "2400",
             "4800",
             "9600",
@@ -1328,12 +1328,12 @@ namespace PrinterSNUpdateApply
             "38400",
             "57600",
             "115200"});
-            this.printFeedRateBox.Location = new System.Drawing.Point(6, 29);
-            this.printFeedRateBox.Name = "printFeedRateBox";
-            this.printFeedRateBox.Size = new System.Drawing.Size(107, 21);
-            this.printFeedRateBox.TabIndex = 2;
-            this.printFeedRateBox.Text = "115200";
-            this.printFeedRateBox.Visible = false;
+            this.BaudRateBox.Location = new System.Drawing.Point(6, 29);
+            this.BaudRateBox.Name = "BaudRateBox";
+            this.BaudRateBox.Size = new System.Drawing.Size(107, 21);
+            this.BaudRateBox.TabIndex = 2;
+            this.BaudRateBox.Text = "115200";
+            this.BaudRateBox.Visible = false;
             // 
             // PortNameBox
             // 
@@ -1535,7 +1535,7 @@ namespace PrinterSNUpdateApply
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.GroupBox groupBox3;
         private System.Windows.Forms.Button ClosePort;
-        private System.Windows.Forms.ComboBox printFeedRateBox;
+        private System.Windows.Forms.ComboBox BaudRateBox;
         private System.Windows.Forms.ComboBox PortNameBox;
         private System.Windows.Forms.Button OpenPort;
         private System.Windows.Forms.TextBox txtPrinter;
