@@ -162,9 +162,6 @@ namespace PrinterSNUpdateApply
         {
             serial = new SerialPort();
 
-            StopBits stopBits = StopBits.None;
-            stopBits = StopBits.One;
-
             serial.WriteTimeout = 5000;
             serial.ReadTimeout = 2000;
             serial.Encoding = System.Text.Encoding.GetEncoding("iso-8859-1");  //很重要，傳輸Binary檔必須使用此Encoding
@@ -172,7 +169,7 @@ namespace PrinterSNUpdateApply
             serial.BaudRate = Convert.ToInt32(BaudRateBox.Text);
             serial.Parity = Parity.None;
             serial.DataBits = 8;
-            serial.StopBits = stopBits;
+            serial.StopBits = StopBits.One;
             serial.RtsEnable = false;
             serial.DtrEnable = false;
 
@@ -231,7 +228,6 @@ namespace PrinterSNUpdateApply
             {
                 return;
             }
-            Byte[] bufferArr = new Byte[100];
 
             read += response.Replace('\r', '\n');
 
@@ -326,7 +322,7 @@ namespace PrinterSNUpdateApply
         {
 
 
-            string[] token = new string[2];
+            string[] token;
             char[] key1 = ":".ToCharArray();
             string request_token;
 
@@ -474,8 +470,7 @@ namespace PrinterSNUpdateApply
         public void queryV3()
         {
             fw_upgrade_flag = 1;
-            string command = "";
-            command = "XYZv3/query=bpv";
+            string command = "XYZv3/query=bpv";
             try
             {
                 serial.Write(command);
@@ -489,8 +484,7 @@ namespace PrinterSNUpdateApply
         public void queryV2()
         {
             fw_upgrade_flag = 1;
-            string command = "";
-            command = "PELVILIA_@3D:0";
+            string command = "PELVILIA_@3D:0";
             try
             {
                 serial.Write(command);
@@ -612,20 +606,15 @@ namespace PrinterSNUpdateApply
             int cmdSize = 12;           //每段前8byte、後4byte
             int number = 0;
             byte[] firmwarecode = new byte[dataSize + cmdSize];
-            string head = "0000";
-
-            int fw_type = 0;
             int zero = 0;
-            byte[] headData = Encoding.Default.GetBytes(head);
-            byte[] dataSizeData = BitConverter.GetBytes(fw_type);
+            byte[] headData;
+            byte[] dataSizeData = BitConverter.GetBytes(dataSize);
             byte[] zeroData = BitConverter.GetBytes(zero);
 
             int fwTotalSize = arg.Length;
             int fwSize = arg.Length / dataSize;
             int remainder = arg.Length % dataSize;
             int x = 0;
-            headData = new byte[4];
-            dataSizeData = BitConverter.GetBytes(dataSize);
 
             
             //Wait for the printer's reply, up to 10s
@@ -851,7 +840,7 @@ namespace PrinterSNUpdateApply
             {
             }
             
-            byte[] data1 = new byte[1];
+            byte[] checksumData;
             bool state = true;
 
             datalength = data.Length;
@@ -894,22 +883,22 @@ namespace PrinterSNUpdateApply
                     {
                         Thread.Sleep(10 * 50);
                         mem_copy(firmwarecode, 0, data, sizenumber, remainderData);
-                        data1 = BitConverter.GetBytes(checksum(data, sizenumber, remainderData));
-                        firmwarecode[remainderData] = data1[3];
-                        firmwarecode[remainderData + 1] = data1[2];
-                        firmwarecode[remainderData + 2] = data1[1];
-                        firmwarecode[remainderData + 3] = data1[0];
+                        checksumData = BitConverter.GetBytes(checksum(data, sizenumber, remainderData));
+                        firmwarecode[remainderData] = checksumData[3];
+                        firmwarecode[remainderData + 1] = checksumData[2];
+                        firmwarecode[remainderData + 2] = checksumData[1];
+                        firmwarecode[remainderData + 3] = checksumData[0];
                         state = serialwrite(firmwarecode, 0, remainderData + cmdLength);
                     }
                     else
                     {
                         mem_copy(firmwarecode, 0, data, sizenumber, puDATALENGTH);
-                        data1 = BitConverter.GetBytes(checksum(data, sizenumber, puDATALENGTH));
+                        checksumData = BitConverter.GetBytes(checksum(data, sizenumber, puDATALENGTH));
 
-                        firmwarecode[puDATALENGTH] = data1[3];
-                        firmwarecode[puDATALENGTH + 1] = data1[2];
-                        firmwarecode[puDATALENGTH + 2] = data1[1];
-                        firmwarecode[puDATALENGTH + 3] = data1[0];
+                        firmwarecode[puDATALENGTH] = checksumData[3];
+                        firmwarecode[puDATALENGTH + 1] = checksumData[2];
+                        firmwarecode[puDATALENGTH + 2] = checksumData[1];
+                        firmwarecode[puDATALENGTH + 3] = checksumData[0];
                         state = serialwrite(firmwarecode, 0, puDATALENGTH + cmdLength);
                     }
                     Thread.Sleep(10 * 8);
@@ -1026,9 +1015,7 @@ namespace PrinterSNUpdateApply
         {
             int version = 0;
             char[] sep = ".".ToCharArray();
-            string[] strAry = null;
-
-            strAry = str.Split(sep, splitNumber);
+            string[] strAry = str.Split(sep, splitNumber);
             int[] versionAry = new int[strAry.Count()];
 
             for (int index = 0; index < strAry.Count(); index++)
@@ -1132,8 +1119,6 @@ namespace PrinterSNUpdateApply
                 }
             }
             
-            Guid uuid = Guid.NewGuid();
-
             string encryptString = AesEncryptBase64(PrintSN, "YOUR_CRYPTO_KEY");
             using (FileStream fs = System.IO.File.Open(Application.StartupPath + "/apply.dat", FileMode.Create))
             using (BinaryWriter bw = new BinaryWriter(fs, Encoding.UTF8))
@@ -1144,12 +1129,11 @@ namespace PrinterSNUpdateApply
             FolderBrowserDialog fBD = new FolderBrowserDialog();
             if (fBD.ShowDialog() == DialogResult.OK)
             {
-                string TempFileName = PrintSN;
                 using (ZipFile zip = new ZipFile())
                 {
                     zip.AddFile(Application.StartupPath + "/PrinterSNUpdateTool.exe", "");
                     zip.AddFile(Application.StartupPath + "/apply.dat", "");
-                    zip.Save(fBD.SelectedPath + "\\" + TempFileName + ".zip");
+                    zip.Save(fBD.SelectedPath + "\\" + PrintSN + ".zip");
                 }
                 lbl_Message.Text = "Successfully!";
                 lbl_Message.ForeColor = Color.Black;
